@@ -1,0 +1,4 @@
+namespace Zalvotia.Abp.Upload.Localization;
+public class UploadResource
+{
+}

@@ -1,0 +1,6 @@
+using Volo.Abp.Modularity;
+
+namespace Zalvotia.Abp.Upload;
+public class UploadApplicationContractsModule : AbpModule
+{
+}
