@@ -14,9 +14,9 @@ public class ImageHelperTests
         var photo = DrawPng(640, 480, Color.Gray);
         Assert.Equal(new Size(100, 75), Load(ImageHelper.MakeThumbnail(photo, 100, 100, "W")).Size);
         Assert.Equal(new Size(80, 60), Load(ImageHelper.MakeThumbnail(photo, 100, 60, "H")).Size);
-        var stretched = ImageHelper.MakeThumbnail(photo, 50, 70, "HW");
-        Assert.Equal(new Size(50, 70), Load(stretched).Size);
-        Assert.Equal(ImageFormat.Bmp, Load(stretched).RawFormat);
+        var stretched = Load(ImageHelper.MakeThumbnail(photo, 50, 70, "HW"));
+        Assert.Equal(new Size(50, 70), stretched.Size);
+        Assert.Equal(ImageFormat.Bmp, stretched.RawFormat);
 
         // Left quarter red, middle half green, right quarter blue: "Cut" keeps only the middle.
         var cut = (Bitmap)Load(ImageHelper.MakeThumbnail(DrawPng(400, 200, Color.Red, Color.Lime, Color.Lime, Color.Blue), 100, 100, "Cut"));
