@@ -11,7 +11,7 @@ namespace Zalvotia.Abp.Upload.Uploads
         public static byte[] MakeThumbnail(byte[] srcImg, int width, int height, string mode = "HW")
         {
             //低压缩比
-            Image originalImage = Image.FromStream(new MemoryStream(srcImg));
+            using Image originalImage = Image.FromStream(new MemoryStream(srcImg));
             int tow = width;
             int toh = height;
             int at_x = 0;
@@ -55,9 +55,9 @@ namespace Zalvotia.Abp.Upload.Uploads
                     break;
             }
             //新建一个bmp图片
-            Image bitmap = new Bitmap(tow, toh);
+            using Image bitmap = new Bitmap(tow, toh);
             //新建一个画板
-            Graphics graphics = Graphics.FromImage(bitmap);
+            using Graphics graphics = Graphics.FromImage(bitmap);
             //设置高质量插值法
             graphics.InterpolationMode = InterpolationMode.High;
             //设置高质量,低速度呈现平滑程度
