@@ -32,7 +32,7 @@ namespace Zalvotia.Abp.Upload.Uploads
                 case "Cut"://指定高宽裁减（不变形）
                     // A source wider than the target ratio keeps full height and crops the sides.
                     // E.g. 400x200 to 100x100: ratio 2 > 1, so ow = 200 and at_x = 100.
-                    if ((double)originalImage.Width / (double)originalImage.Height > (double)tow / (double)toh)
+                    if ((double)originalImage.Width / originalImage.Height > (double)tow / toh)
                     {
                         oh = originalImage.Height;
                         ow = originalImage.Height * tow / toh;
