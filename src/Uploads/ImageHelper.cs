@@ -83,8 +83,7 @@ namespace Zalvotia.Abp.Upload.Uploads
                         // Saving as Bmp gives uncompressed bytes, so the output is larger than a
                         // compressed format would be.
                         bmp.Save(mem, System.Drawing.Imaging.ImageFormat.Bmp);
-                        byte[] data = mem.ToArray();
-                        return data;
+                        return mem.ToArray();
                     }
                 }
             }
